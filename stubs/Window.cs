@@ -6,9 +6,7 @@ using SFML.Graphics;
 namespace SFML.Window {
 	[Flags]
 	public enum Styles {
-		None = 0,
 		Titlebar = 1,
-		Resize = 2,
 		Close = 4,
 		Fullscreen = 8
 	}
