@@ -160,8 +160,8 @@ namespace Alralia {
 			double hitx = facingRight ? Math.Ceiling(player.X) : Math.Floor(player.X);
 			double hity = player.Y + (hitx - player.X) * slope;
 			
-			while (hitx >= 0 && hitx < MapWidth && hity >= 0 && hity < MapHeight) {
-				// Moving left, the cell beyond grid line x is x - 1.
+			// Moving left, the cell beyond grid line x is x - 1, so the walk stops at line 1.
+			while (hitx >= (facingRight ? 0 : 1) && hitx < MapWidth && hity >= 0 && hity < MapHeight) {
 				var wallCellX = (int)Math.Floor(hitx + (facingRight ? 0 : -1));
 				var wallCellY = (int)Math.Floor(hity);
 				
@@ -196,7 +196,7 @@ namespace Alralia {
 			hitx = player.X + (hity - player.Y) * slope;
 			
 			
-			while (hitx >= 0 && hitx < MapWidth && hity >= 0 && hity < MapHeight) {
+			while (hitx >= 0 && hitx < MapWidth && hity >= (facingDown ? 1 : 0) && hity < MapHeight) {
 				var wallCellY = (int)Math.Floor(hity + (facingDown ? -1 : 0));
 				var wallCellX = (int)Math.Floor(hitx);
 				
@@ -259,9 +259,9 @@ namespace Alralia {
 		public void OnUpdateMobs(Mob player, List<Mob> mobs) {
 			this.player = player;
 			
-			// The player is always stored, but markers are rebuilt only while drawDebugMobs is
-			// set.
-			if (!drawDebugMobs) return;
+			// The player is always stored, but markers and headings are rebuilt only while one of
+			// them is drawn.
+			if (!drawDebugMobs && !drawDebugMobViews) return;
 			
 			mobPositions.Clear();
 			mobViews.Clear();

@@ -61,6 +61,17 @@ public class GameViewTests : IDisposable {
 	}
 	
 	[Fact]
+	public void RaysLeavingAnOpenMapLeftwardsOrUpwardsDrawNoWall() {
+		var player = new Mob(Mob.Alignment.Player) { X = 4.5f, Y = 4.5f };
+		view.OnUpdateMap(new int[9, 9]);
+		foreach (float rot in new[] { (float)Math.PI, (float)Math.PI * 3 / 2 }) {
+			player.Rot = rot;
+			view.OnUpdateMobs(player, new List<Mob> { player });
+			Assert.Equal(Color.Black, Frame().GetPixel(window.Size.X / 2, window.Size.Y / 2 - 1));
+		}
+	}
+	
+	[Fact]
 	public void GainingFocusAppliesAnEditedConfig() {
 		var wallCell = new Color(128, 128, 128);
 		Assert.Equal(wallCell, Frame().GetPixel(5, 55));
