@@ -28,10 +28,10 @@ namespace Alralia {
 		
 		public void Move() {
 			// convert rot to 0..2pi
-			while (Rot < 0) Rot += 2f*(float)Math.PI;
+			while (Rot < 0) Rot += AppConfig.TwoPIf;
 			// Rot is wrapped before turning, so after adding Dir * RotSpeed it can sit slightly
 			// outside 0..2π until the next call.
-			if (Rot >= 2f*(float)Math.PI) Rot -= 2f*(float)Math.PI;
+			if (Rot >= AppConfig.TwoPIf) Rot -= AppConfig.TwoPIf;
 			
 			float runDist = Run * MoveSpeed;
 			float strafeDist = Strafe * MoveSpeed;
@@ -47,7 +47,7 @@ namespace Alralia {
 			Y = result.Y;
 			
 			// Strafe runs 90° from facing.
-			angle += 3.14159265f / 2;
+			angle += (float)Math.PI / 2;
 			moveVec = new Vector2f((float)Math.Cos(angle) * strafeDist, (float)Math.Sin(angle) * strafeDist);
 			
 			result = CanMove(X, Y, X + moveVec.X, Y + moveVec.Y);
