@@ -148,7 +148,7 @@ namespace Alralia {
 			double cos = Math.Cos(rayAngle);
 			double sin = Math.Sin(rayAngle);
 			
-			double distX = 0, distY = 0;
+			double hitDist = 0, textureX = 0;
 			float hitX = 0, hitY = 0;
 			
 			// Run hor-hits
@@ -169,14 +169,14 @@ namespace Alralia {
 					double deltaX = player.X - hitx;
 					double deltaY = player.Y - hity;
 					// Squared distances are compared; the root is taken once after both passes.
-					distX = deltaX * deltaX + deltaY * deltaY;
+					hitDist = deltaX * deltaX + deltaY * deltaY;
 					hitX = (float)hitx;
 					hitY = (float)hity;
 					
 					// Fraction 0..1 along the wall face, used as texture column; flipped on one
 					// facing so opposite faces are not mirrored.
-					distY = hity % 1;
-					if (!facingRight) distY = 1-distY;
+					textureX = hity % 1;
+					if (!facingRight) textureX = 1-textureX;
 					
 					break;
 				}
@@ -206,13 +206,13 @@ namespace Alralia {
 					double dist = (deltaX * deltaX + deltaY * deltaY);
 					
 					// Only replace if distance is closer than in y scanning
-					if (distX == 0 || dist < distX) {
-						distX = dist;
+					if (hitDist == 0 || dist < hitDist) {
+						hitDist = dist;
 						hitX = (float)hitx;
 						hitY = (float)hity;
 						
-						distY = hitx % 1;
-						if (facingDown) distY = 1-distY;
+						textureX = hitx % 1;
+						if (facingDown) textureX = 1-textureX;
 					}
 					
 					break;
@@ -222,16 +222,16 @@ namespace Alralia {
 				hity += dirY;
 			}
 			
-			if (distX != 0) { // we have a hit
-				distX = (float)Math.Sqrt(distX);
+			if (hitDist != 0) { // we have a hit
+				hitDist = (float)Math.Sqrt(hitDist);
 				
 				// fix fisheye
-				distX = distX * (float)Math.Cos(player.Rot - rayAngle);
+				hitDist = hitDist * (float)Math.Cos(player.Rot - rayAngle);
 				
 				// Cast a ray
-				float wallHeight = (float)Math.Round(viewDist / distX);
+				float wallHeight = (float)Math.Round(viewDist / hitDist);
 				AddDebugRay(player.X, player.Y, hitX, hitY);
-				AddStrip(stripIdx, distX, stripWidth, (float)distY);
+				AddStrip(stripIdx, hitDist, stripWidth, (float)textureX);
 			}
 		}
 		
