@@ -66,7 +66,7 @@ namespace Alralia {
 		}
 		
 		public void Reload() {
-			screenWidth = (int)window.Size.X;
+			screenWidth = window.Size.X;
 			stripWidth = float.Parse(AppConfig.Config["render", "stripWidth"]);
 			fov = float.Parse(AppConfig.Config["user", "fov"]) * Math.PI / 180;
 			// Rounds up so a partial last strip still gets a ray; e.g. width 800 and stripWidth 3
@@ -229,7 +229,6 @@ namespace Alralia {
 				hitDist = hitDist * (float)Math.Cos(player.Rot - rayAngle);
 				
 				// Cast a ray
-				float wallHeight = (float)Math.Round(viewDist / hitDist);
 				AddDebugRay(player.X, player.Y, hitX, hitY);
 				AddStrip(stripIdx, hitDist, stripWidth, (float)textureX);
 			}
@@ -291,16 +290,15 @@ namespace Alralia {
 		public void AddStrip(int stripIdx, double dist, float stripWidth, float textureX) {
 			// Example: viewDist 693 at distance 2 gives 347 pixels, centred vertically by y.
 			float height = (float)Math.Round(viewDist / dist);
-			float actualWidth = (float)height * stripWidth;
 			float y = (float)Math.Round((window.Size.Y - height) / 2f);
 			
 			// Scales the 0..1 fraction to texels; the sampled band is stripWidth texels wide.
-			textureX *= (float)texture.Size.X;
+			textureX *= texture.Size.X;
 			
-			vertCoords[0] = new Vector2f((float)stripIdx * stripWidth, y);
-			vertCoords[1] = new Vector2f((float)stripIdx * stripWidth + stripWidth, y);
-			vertCoords[2] = new Vector2f((float)stripIdx * stripWidth + stripWidth, height + y);
-			vertCoords[3] = new Vector2f((float)stripIdx * stripWidth, height + y);
+			vertCoords[0] = new Vector2f(stripIdx * stripWidth, y);
+			vertCoords[1] = new Vector2f(stripIdx * stripWidth + stripWidth, y);
+			vertCoords[2] = new Vector2f(stripIdx * stripWidth + stripWidth, height + y);
+			vertCoords[3] = new Vector2f(stripIdx * stripWidth, height + y);
 			
 			texCoords[0] = new Vector2f(textureX, 0);
 			texCoords[1] = new Vector2f(textureX + stripWidth, 0);
