@@ -44,7 +44,7 @@ namespace Alralia
             rate = 1000 / fps;
             // At 60 fps, rate is about 16.67 ms and skip is 100 ms. This allows at most 6 updates
             // per call, and any backlog beyond that is dropped.
-            skip = rate * checked(maxFrameSkip + 1);
+            skip = rate * (maxFrameSkip + 1);
             Update = () => { };
             Render = () => { };
 
